@@ -10,9 +10,9 @@ namespace LolaLaterList
 	{
 		public static string getAppDirectory()
 		{
-			// CodeBase is the location of the running assembly; only its directory part is
+			// Location is the local path of the running assembly; only its directory part is
 			// returned.
-			return Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		}
 	}
 }

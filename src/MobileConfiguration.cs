@@ -102,6 +102,11 @@ namespace LolaLaterList
 			set { Settings ["save_dir"] = value; }
 		}
 		
+		// address that takes the place of the RIL service's scheme and host
+		public static String RilServer {
+			get { return Settings ["ril_server"]; }
+		}
+		
 		// Application Settings
 		
 		public static bool AdditionAutosync {

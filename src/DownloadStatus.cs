@@ -1,0 +1,9 @@
+namespace LolaLaterList
+{
+	public enum DownloadStatus
+	{
+		NotDownloaded,
+		Downloading,
+		Downloaded
+	}
+}

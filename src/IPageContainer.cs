@@ -1,0 +1,7 @@
+namespace LolaLaterList
+{
+	public interface IPageContainer
+	{
+		RilPage getContainedPage();
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace LolaLaterList
+{
+	public interface ISearchComparer
+	{
+		bool matchesValue(RilPage page, String value);
+	}
+}

@@ -1,0 +1,8 @@
+namespace LolaLaterList
+{
+	public enum PageSource
+	{
+		Ril,
+		Local
+	}
+}

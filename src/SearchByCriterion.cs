@@ -1,0 +1,9 @@
+namespace LolaLaterList
+{
+	public enum SearchByCriterion
+	{
+		TitleIncl,
+		UrlIncl,
+		TitleUrlIncl
+	}
+}

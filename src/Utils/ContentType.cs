@@ -1,0 +1,11 @@
+namespace Utils
+{
+	public enum ContentType
+	{
+		Unknown,
+		Html,
+		Jpeg,
+		Gif,
+		Text
+	}
+}
