@@ -64,19 +64,29 @@ namespace LolaLaterList
 				page.DownloadStatus = DownloadStatus.Downloaded;
 				LolaLaterList.model.ModelChanged = true;
 				status = "Downloaded ";
-			}catch (ThreadAbortException){
-				removeWritten(page);
-				status = "Download stopped: ";
 			}catch (Exception e){
-				Log.logError(e);
 				removeWritten(page);
-				status = "Download failed: ";
+				if (isStop(e)){
+					status = "Download stopped: ";
+				}else{
+					Log.logError(e);
+					status = "Download failed: ";
+				}
 			}finally{
 				lock (downloadThreads){
 					downloadThreads.Remove(page);
 				}
 				LolaLaterList.updateUI4download(status + page.Title, !threadsInProgress(), page);
 			}
+		}
+
+		/// <summary>
+		/// A stop aborts the thread; inside a request the abort may come wrapped in the request's
+		/// exception.
+		/// </summary>
+		private static bool isStop(Exception e)
+		{
+			return e is ThreadAbortException || e.InnerException is ThreadAbortException;
 		}
 
 		private static void removeWritten(RilPage page)
@@ -137,11 +147,13 @@ namespace LolaLaterList
 				model.sortUnRead();
 				MobileConfiguration.Since = getRequest.getSince();
 				LolaLaterList.saveLocalData();
-			}catch (ThreadAbortException){
-				status = "Sync stopped";
 			}catch (Exception e){
-				Log.logError(e);
-				status = "Sync failed";
+				if (isStop(e)){
+					status = "Sync stopped";
+				}else{
+					Log.logError(e);
+					status = "Sync failed";
+				}
 			}finally{
 				syncThread = null;
 				LolaLaterList.updateUI4sync(status, "Sync", true);

@@ -146,7 +146,8 @@ namespace LolaLaterList.Tests
 		}
 
 		/// <summary>
-		/// Serves body as text/html at /page on this machine; /slow sends a part, then stalls.
+		/// Serves body as text/html on this machine: at once at /page (and /zip, typed
+		/// application/zip); on any other path it sends a part, then stalls.
 		/// </summary>
 		public static String servePage(String body)
 		{
@@ -161,7 +162,7 @@ namespace LolaLaterList.Tests
 						c.Response.ContentType = c.Request.Url.AbsolutePath == "/zip" ? "application/zip" : "text/html";
 						byte[] bytes = Encoding.UTF8.GetBytes(body);
 						c.Response.OutputStream.Write(bytes, 0, bytes.Length);
-						if (c.Request.Url.AbsolutePath == "/slow"){
+						if (c.Request.Url.AbsolutePath != "/page" && c.Request.Url.AbsolutePath != "/zip"){
 							c.Response.OutputStream.Flush();
 							Thread.Sleep(60000);
 						}

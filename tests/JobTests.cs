@@ -307,5 +307,23 @@ namespace LolaLaterList.Tests
 			Assert.Equal("Sync failed", status());
 			Assert.Contains("Wrong user name or password", File.ReadAllText(ErrFile));
 		}
+
+		[Fact]
+		public void syncCanBeStopped()
+		{
+			MobileConfiguration.Settings["ril_server"] = servePage("{");
+			MobileConfiguration.User = "demo";
+			MobileConfiguration.Password = "secret";
+			start();
+			ui(() => click(App.mainListForm.Menu, "Sync"));
+			Assert.True(Threading.syncInProgress());
+			Assert.Equal("Sync in progress", status());
+			Assert.False(ui(() => item(App.mainListForm.Menu, "Add page").Enabled));
+			ui(() => click(App.mainListForm.Menu, "Stop sync"));
+			waitFor(() => status() == "Sync stopped");
+			Assert.False(Threading.syncInProgress());
+			Assert.False(File.Exists(ErrFile));
+			Assert.True(ui(() => item(App.mainListForm.Menu, "Add page").Enabled));
+		}
 	}
 }
