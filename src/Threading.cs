@@ -39,7 +39,7 @@ namespace LolaLaterList
 			lock (downloadThreads){
 				downloadThreads[page] = thread;
 			}
-			LolaLaterList.updateUI4download("Downloading " + page.Title, false, page);
+			LolaLaterList.updateUI4download("Downloading: " + page.Title, false, page);
 			thread.Start(page);
 		}
 
@@ -63,7 +63,7 @@ namespace LolaLaterList
 				page.SavedDir = MobileConfiguration.SaveDir;
 				page.DownloadStatus = DownloadStatus.Downloaded;
 				LolaLaterList.model.ModelChanged = true;
-				status = "Downloaded ";
+				status = "Downloaded: ";
 			}catch (Exception e){
 				removeWritten(page);
 				if (isStop(e)){
