@@ -31,6 +31,9 @@ namespace LolaLaterList
 				XmlNodeList appSettingsNodes = configDoc.GetElementsByTagName ("appSettings");
 				foreach (XmlNode appSettingsNode in appSettingsNodes) {
 					foreach (XmlNode node in appSettingsNode.ChildNodes) { // child nodes should be add nodes
+						// a comment or other node holds no setting
+						if (node.Name != "add")
+							continue;
 						// Add appends, so a key listed twice keeps both values and the indexer
 						// returns them joined by a comma.
 						Settings.Add (node.Attributes ["key"].Value, node.Attributes ["value"].Value);

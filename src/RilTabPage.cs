@@ -82,7 +82,7 @@ namespace LolaLaterList
 		void pageListBox_SelectedIndexChanged (object sender, EventArgs e)
 		{
 			int selectedIdx = pageListBox.SelectedIndex;
-			if (selectedIdx != -1) {
+			if (selectedIdx != -1 && selectedIdx < displayedList ().Count) {
 				
 				RilPage selectedPage = (RilPage)displayedList () [selectedIdx];
 				updateContextMenuItems (selectedPage);	
@@ -297,7 +297,7 @@ namespace LolaLaterList
 		{
 			int selectedIdx = pageListBox.SelectedIndex;
 
-			if (selectedIdx != -1) {
+			if (selectedIdx != -1 && selectedIdx < displayedList ().Count) {
 				ArrayList pagesToWorkWith = displayedList ();
 				RilPage selectedPage = (RilPage)pagesToWorkWith [selectedIdx];
 				

@@ -245,6 +245,12 @@ namespace LolaLaterList.Tests
 			Assert.Empty(rowTexts(tab(0)));
 			Assert.Empty(rowTexts(tab(1)));
 			Assert.Null(MobileConfiguration.Since);
+
+			// a comment in appSettings leaves the settings after it read
+			File.WriteAllText(ConfigFile, "<configuration><appSettings><!-- account --><add key=\"user\" value=\"dave\" /></appSettings></configuration>");
+			resetSettings();
+			reloadSettings();
+			Assert.Equal("dave", MobileConfiguration.User);
 		}
 
 		[Fact]

@@ -9,6 +9,7 @@ namespace LolaLaterList.Forms
 	{
 
 		private static AboutForm form;
+		private Font fntBig;
 	   
 		/// <summary>
 		/// One shared instance, created on the first call.
@@ -42,13 +43,14 @@ namespace LolaLaterList.Forms
 			int rows = (int)s.Width/l.Width+1;
 			
 			l.Height = (int)s.Height*rows;
-			l.Width = (int)s.Width+1;
+			// As wide as the text but no wider than the form, so longer text wraps.
+			l.Width = Math.Min((int)s.Width+1, this.ClientSize.Width);
 			
 			Point p;
 			p = new Point();
 
 			// Centers the label horizontally in the form.
-			p.X = (this.Size.Width-l.Size.Width)/2; 
+			p.X = (this.ClientSize.Width-l.Size.Width)/2; 
 			p.Y = posY;			
 			l.Location = p;
 			
@@ -56,8 +58,12 @@ namespace LolaLaterList.Forms
 		}
 		
 		private void AboutForm_Resize(Object sender, EventArgs e){
-			// Clears the old labels and rebuilds them so they are centered for the new size.
+			// Clears and disposes the old labels and rebuilds them so they are centered for the new size.
+			Control[] labels = new Control[Controls.Count];
+			Controls.CopyTo(labels, 0);
 			Controls.Clear();
+			foreach (Control label in labels)
+				label.Dispose();
 			CustomInitializeComponent();
 		}
 		
@@ -69,11 +75,14 @@ namespace LolaLaterList.Forms
 			
 			Font fnt = this.Font;
 			Graphics gra = this.CreateGraphics();
-			Font fntBig = new Font(fnt.Name, (float) (fnt.Size+2), FontStyle.Bold);
+			if (fntBig != null)
+				fntBig.Dispose();
+			fntBig = new Font(fnt.Name, (float) (fnt.Size+2), FontStyle.Bold);
 			
 			labelVerticalMargin1 = addLabel(gra, "LolaLaterList-0.2.1", fntBig, labelVerticalMargin1);
 			labelVerticalMargin1 = addLabel(gra, "Freeware ReadItLater client for Windows Mobile", fnt, labelVerticalMargin1+labelVerticalMargin2);
 			labelVerticalMargin1 = addLabel(gra, "2011", fnt, labelVerticalMargin1);
+			gra.Dispose();
 			
 			Menu = new MainMenu();
 			

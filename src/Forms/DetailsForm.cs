@@ -190,7 +190,9 @@ namespace LolaLaterList.Forms
 			try
 			{			
 				LolaLaterList.openPageInBrowser(page, origin.BrowserName);
-			}catch(Exception){}
+			}catch(Exception){
+				MessageBox.Show("Page could not be opened with " + origin.BrowserName, "LolaLaterList");
+			}
 		}
 
 	}
