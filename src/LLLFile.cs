@@ -49,10 +49,10 @@ namespace LolaLaterList {
         }
 
         public static void saveModel(LolaLaterListModel model) {
-			String filename2 = Path.ChangeExtension(FILENAME, "txt.tmp");
+			String tempFilename = Path.ChangeExtension(FILENAME, "txt.tmp");
 			StreamWriter sw=null;
             try {
-				sw = new StreamWriter(filename2);
+				sw = new StreamWriter(tempFilename);
                 saveList(sw, model.UnreadPages);
                 saveList(sw, model.ReadPages);
             } finally {
@@ -61,7 +61,7 @@ namespace LolaLaterList {
 			// File.Move throws if the target exists, so the old list is deleted first. If writing
 			// above threw, this is never reached and the old list stays.
 			File.Delete(FILENAME);
-			File.Move(filename2, FILENAME);
+			File.Move(tempFilename, FILENAME);
         }
 
         public static void loadModel(LolaLaterListModel emptyModel) {

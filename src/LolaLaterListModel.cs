@@ -199,7 +199,7 @@ namespace LolaLaterList
             switch (criterion)
             {
                 case SearchByCriterion.TitleIncl:
-                    comparer = new TitleIncComplarer();
+                    comparer = new TitleInclComparer();
                     break;
                 case SearchByCriterion.UrlIncl:
                     comparer = new UrlInclComparer();
@@ -304,7 +304,7 @@ namespace LolaLaterList
 
     // comparers
 
-    class TitleIncComplarer : ISearchComparer
+    class TitleInclComparer : ISearchComparer
     {
         /// <summary>
         /// value arrives already lower-cased from search, so only the title is lowered here.

@@ -19,9 +19,9 @@ namespace LolaLaterList.Controls
 		/// Example: width 240, label 0.85, box 0.0, height 20 gives margin 12, width1 204, posX2
 		/// 228, diffY 4.
 		/// </summary>
-		public LabelTextBoxControler(Size controlSize, double labelWidthPercantage, double textBoxWidthPercentage, int defaultHeight)
+		public LabelTextBoxControler(Size controlSize, double labelWidthPercentage, double textBoxWidthPercentage, int defaultHeight)
 		{
-			int width1 = (int) (controlSize.Width * labelWidthPercantage);
+			int width1 = (int) (controlSize.Width * labelWidthPercentage);
 			int width2 = (int) (controlSize.Width * textBoxWidthPercentage);
 			diffY = defaultHeight / 5;
 			int posX = (int) (controlSize.Width*DefaultMarginPercentage);
