@@ -76,7 +76,7 @@ namespace LolaLaterList {
 						page.PageUrl = unbase64(array[1]);
 						page.Title = unbase64(array[2]);
 						page.Updated = Convert.ToInt32(array[3]);
-						page.Read = "TRUE".Equals(array[4].ToUpper()) ? true : false;
+						page.Read = "TRUE".Equals(array[4].ToUpper());
 						// Fields from index 5 on are optional, and missing ones keep RilPage
 						// defaults. A present index 6 requires indexes 7 and 8 too.
 						if (array.Length > 5) {

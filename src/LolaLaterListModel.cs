@@ -111,7 +111,7 @@ namespace LolaLaterList
                 UnreadPages.Add(page);
             }
 
-            if ((int)page.Source == (int)PageSource.Local)
+            if (page.Source == PageSource.Local)
             {
                 // Local pages are also indexed by URL; Hashtable.Add throws for a URL already
                 // present.
@@ -124,7 +124,7 @@ namespace LolaLaterList
         {
             UnreadPages.Remove(page);
             AllPages.Remove(page.Id);
-            if ((int)page.Source == (int)PageSource.Local)
+            if (page.Source == PageSource.Local)
             {
                 localPages.Remove(page.PageUrl);
             }

@@ -143,7 +143,7 @@ namespace LolaLaterList
 			// Search results always rebuild from row 0 since their order differs; startIdx applies
 			// only to the full list.
 			if (searchPerformed ()) {
-				searchedPagesList = (ArrayList)LolaLaterList.model.search 
+				searchedPagesList = LolaLaterList.model.search 
 					(allPagesList, searchString, searchCriterion);
 				updateContentWithList (searchedPagesList, 0);
 			} else {
@@ -218,7 +218,7 @@ namespace LolaLaterList
 			Uri uri = new Uri (page.PageUrl);
 			System.Text.StringBuilder itemDisplayTxt = new System.Text.StringBuilder ();
 			
-			if ((int)page.Source == (int)PageSource.Local) {
+			if (page.Source == PageSource.Local) {
 				itemDisplayTxt.Append ("+");
 			}
 			
@@ -402,7 +402,7 @@ namespace LolaLaterList
 				searchedPagesList = new ArrayList ();
 				updateContentWithList (allPagesList, 0);
 			} else {
-				searchedPagesList = (ArrayList)LolaLaterList.model
+				searchedPagesList = LolaLaterList.model
 					.search (allPagesList, searchString, searchCriterion);
 				updateContentWithList (searchedPagesList, 0);
 			}
