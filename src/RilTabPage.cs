@@ -81,10 +81,8 @@ namespace LolaLaterList
 		
 		void pageListBox_SelectedIndexChanged (object sender, EventArgs e)
 		{
-			int selectedIdx = pageListBox.SelectedIndex;
-			if (selectedIdx != -1 && selectedIdx < displayedList ().Count) {
-				
-				RilPage selectedPage = (RilPage)displayedList () [selectedIdx];
+			RilPage selectedPage = getContainedPage ();
+			if (selectedPage != null) {
 				updateContextMenuItems (selectedPage);	
 			}
 		}
@@ -295,12 +293,8 @@ namespace LolaLaterList
 		
 		private void contextMenu_Popup (Object sender, EventArgs e)
 		{
-			int selectedIdx = pageListBox.SelectedIndex;
-
-			if (selectedIdx != -1 && selectedIdx < displayedList ().Count) {
-				ArrayList pagesToWorkWith = displayedList ();
-				RilPage selectedPage = (RilPage)pagesToWorkWith [selectedIdx];
-				
+			RilPage selectedPage = getContainedPage ();
+			if (selectedPage != null) {
 				updateContextMenuItems (selectedPage);
 			}
 		}
