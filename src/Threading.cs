@@ -15,6 +15,9 @@ namespace LolaLaterList
 		private static Thread syncThread;
 		// RilPage to the Thread downloading it
 		private static Hashtable downloadThreads = new Hashtable();
+		// A start waits until its thread is inside the try, so a stop cannot skip the finally that
+		// reports it.
+		private static AutoResetEvent started = new AutoResetEvent(false);
 
 		public static bool syncInProgress()
 		{
@@ -41,6 +44,7 @@ namespace LolaLaterList
 			}
 			LolaLaterList.updateUI4download("Downloading: " + page.Title, false, page);
 			thread.Start(page);
+			started.WaitOne();
 		}
 
 		/// <summary>
@@ -59,6 +63,7 @@ namespace LolaLaterList
 			RilPage page = (RilPage)pageObject;
 			String status = "";
 			try{
+				started.Set();
 				WebPageDownloader.downloadPage(page);
 				page.SavedDir = MobileConfiguration.SaveDir;
 				page.DownloadStatus = DownloadStatus.Downloaded;
@@ -66,7 +71,7 @@ namespace LolaLaterList
 				status = "Downloaded: ";
 			}catch (Exception e){
 				removeWritten(page);
-				if (isStop(e)){
+				if (isStop()){
 					status = "Download stopped: ";
 				}else{
 					Log.logError(e);
@@ -81,12 +86,12 @@ namespace LolaLaterList
 		}
 
 		/// <summary>
-		/// A stop aborts the thread; inside a request the abort may come wrapped in the request's
-		/// exception.
+		/// A stop aborts the thread; inside a request the abort may come wrapped in another
+		/// exception, or be lost from it, so the thread's state tells.
 		/// </summary>
-		private static bool isStop(Exception e)
+		private static bool isStop()
 		{
-			return e is ThreadAbortException || e.InnerException is ThreadAbortException;
+			return (Thread.CurrentThread.ThreadState & ThreadState.AbortRequested) != 0;
 		}
 
 		private static void removeWritten(RilPage page)
@@ -104,6 +109,7 @@ namespace LolaLaterList
 			syncThread.IsBackground = true;
 			LolaLaterList.updateUI4sync("Sync in progress", "Stop sync", false);
 			syncThread.Start();
+			started.WaitOne();
 		}
 
 		public static void stopSync()
@@ -118,6 +124,7 @@ namespace LolaLaterList
 		{
 			String status = "Sync finished";
 			try{
+				started.Set();
 				LolaLaterListModel model = LolaLaterList.model;
 				String user = MobileConfiguration.User;
 				String pass = MobileConfiguration.Password;
@@ -148,7 +155,7 @@ namespace LolaLaterList
 				MobileConfiguration.Since = getRequest.getSince();
 				LolaLaterList.saveLocalData();
 			}catch (Exception e){
-				if (isStop(e)){
+				if (isStop()){
 					status = "Sync stopped";
 				}else{
 					Log.logError(e);
