@@ -289,7 +289,8 @@ namespace LolaLaterList.Tests
 
 			String[] sync() {
 				ui(() => click(App.mainListForm.Menu, "Sync"));
-				waitFor(() => !Threading.syncInProgress() && status() != "Sync in progress");
+				// The tabs are shown anew in the same call that enables Add page again.
+				waitFor(() => !Threading.syncInProgress() && ui(() => item(App.mainListForm.Menu, "Add page").Enabled));
 				return rowTexts(tab(0));
 			}
 			String[] expected = { "1#) local.example: New", "2) ril.example: Two" };
@@ -326,10 +327,10 @@ namespace LolaLaterList.Tests
 			Assert.Equal("Sync in progress", status());
 			Assert.False(ui(() => item(App.mainListForm.Menu, "Add page").Enabled));
 			ui(() => click(App.mainListForm.Menu, "Stop sync"));
-			waitFor(() => status() == "Sync stopped");
+			// The status line comes before the call that enables Add page again.
+			waitFor(() => status() == "Sync stopped" && ui(() => item(App.mainListForm.Menu, "Add page").Enabled));
 			Assert.False(Threading.syncInProgress());
 			Assert.False(File.Exists(ErrFile));
-			Assert.True(ui(() => item(App.mainListForm.Menu, "Add page").Enabled));
 		}
 	}
 }
