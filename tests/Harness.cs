@@ -130,6 +130,21 @@ namespace LolaLaterList.Tests
 			return text;
 		}
 
+		/// <summary>
+		/// Copies text as another program does, through xclip. Mono may not answer a read of the
+		/// clipboard that its own process has just taken.
+		/// </summary>
+		public static void copyElsewhere(String text)
+		{
+			System.Diagnostics.Process xclip = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xclip", "-selection clipboard") { UseShellExecute = false, RedirectStandardInput = true });
+			xclip.StandardInput.Write(text);
+			xclip.StandardInput.Close();
+			waitFor(() => {
+				System.Diagnostics.Process read = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xclip", "-o -selection clipboard") { UseShellExecute = false, RedirectStandardOutput = true });
+				return read.StandardOutput.ReadToEnd() == text;
+			});
+		}
+
 		/// <summary>Reads LolaLaterList.config anew, as a new start does.</summary>
 		public static void reloadSettings()
 		{

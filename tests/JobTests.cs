@@ -169,7 +169,7 @@ namespace LolaLaterList.Tests
 		{
 			threePages();
 			start();
-			ui(() => ClipBoard.setText("http://clip.example/path?q=1"));
+			copyElsewhere("http://clip.example/path?q=1");
 			uiLater(() => click(App.mainListForm.Menu, "Add page"));
 			AddPageForm add = open<AddPageForm>();
 			PCTextBox url = ui(() => add.Controls.OfType<PCTextBox>().First());
