@@ -276,6 +276,10 @@ namespace LolaLaterList.Tests
 				"{'item_id':'3','url':'http://ril.example/three','title':'Three','time_updated':'300','tags':'','state':'1'}]}}}");
 			int port = freePort();
 			new System.Threading.Thread(() => RilStandIn.RilServer.Main(new[] { port.ToString(), data })) { IsBackground = true }.Start();
+			waitFor(() => {
+				try { new System.Net.Sockets.TcpClient("127.0.0.1", port).Close(); return true; }
+				catch (System.Net.Sockets.SocketException) { return false; }
+			});
 			MobileConfiguration.Settings["ril_server"] = "http://127.0.0.1:" + port;
 			MobileConfiguration.User = "demo";
 			MobileConfiguration.Password = "secret";
